@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// Tints the target's UIWidget. The object must carry one.
+/// </summary>
+public class ColorViewElement : IViewElement
+{
+    private Color m_color;
+    
+    public ColorViewElement(Color color)
+    {
+        m_color = color;
+    }
+
+    public void Apply( GameObject go )
+    {
+        UIWidget usp = go.GetComponent<UIWidget>();
+        usp.color = m_color;
+    }
+}

@@ -1,0 +1,10 @@
+namespace model
+{
+    /// <summary>
+    /// Count of quests that succeeded in a turn.
+    /// </summary>
+    public interface ITurnResult
+    {
+        int SuccededQuests { get; }
+    }   
+}
