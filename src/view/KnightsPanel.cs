@@ -21,7 +21,7 @@ namespace view
                                                IDay day = EngineLink.GetInstance().GameInstance.TurnController.GetCurrentDay();
                                                controller.KnightsParty.SackPopUp popUp = EngineLink.GetInstance().GameInstance.KnightsParty.CreateSackPopUp(kina, day);
 
-                                               view.IViewModel model = popUp.Merge(new view.KnightViewModel(kina));
+                                               IViewModel model = popUp.Merge(new view.KnightViewModel(kina));
 
                                                // Passing this panel as the room puts the pop-up's
                                                // handler on top of this panel and of the quests
@@ -35,7 +35,7 @@ namespace view
                                           {
                                               controller.KnightsParty.BegPopUp popUp = EngineLink.GetInstance().GameInstance.KnightsParty.CreateBegPopUp(kina);
 
-                                              view.IViewModel model = popUp.Merge(new view.KnightViewModel(kina));
+                                              IViewModel model = popUp.Merge(new view.KnightViewModel(kina));
 
                                               IncRoomManager.GetInstance().OpenGlobalPopUp(m_begPopUpPrefab, popUp,
                                                                                            model, this);

@@ -157,6 +157,8 @@ namespace view
 
 			EngineLink.GetInstance().GameInstance.KnightsParty.NewKnightConfirmation.Register(listenerKnight);
 
+			EngineLink.GetInstance().GameInstance.KnightsParty.OnKnightLevelUp.Register(CListeners.Make<IKnight, int>(CreateNewLevelUpPopUp));
+
 			EngineLink.GetInstance().GameInstance.OnGameOver.Register(CListeners.Make(this.GameOver));
 
 			EngineLink.GetInstance().ScenarioManager.CurrentScenario.OnScenarioComplete.Register(CListeners.Make<IGameScenario>(WinGame));
