@@ -32,10 +32,7 @@ namespace controller
             m_party.LogicalPopUpFactory = m_bank.CreateChangeFundsPopUp;
             m_turn.LogicalPopUpFactory = m_bank.CreateChangeFundsPopUp;
 
-            m_party.OnSendKnightOnQuest.Register(CListeners.Make<IQuestSolver>(delegate(IQuestSolver solver) {
-                m_turn.PushQuestResult(solver);
-                m_quests.RemoveQuest(solver.Quest);
-            }));
+            m_party.OnSendKnightOnQuest.Register(CListeners.Make<IQuestSolver>(m_turn.PushQuestResult));
 
             // Runs after the day has moved on and before OnTurnStarted, so the new day's knights
             // and quests are ready when the turn starts.
@@ -82,24 +79,27 @@ namespace controller
 
         public IQuestPopUp CreateQuestPopUp(IQuest quest, CEventSlot<IKnight> onRiskChanged, IRandom rnd)
         {
-            return new SendOnQuestPopUp(m_party, quest, onRiskChanged, rnd);
+            return new SendOnQuestPopUp(m_party, m_quests, quest, onRiskChanged, rnd);
         }
 
         /// <summary>
-        /// Holds the chosen knight, tells the view each time the choice changes, and sends him on
-        /// OK. OK without a knight does nothing.
+        /// Holds the chosen knight, tells the view each time the choice changes, and on OK takes the
+        /// quest off the list and sends him, so the lists shown are new when the party tells of it.
+        /// OK without a knight does nothing.
         /// </summary>
         private class SendOnQuestPopUp : IQuestPopUp
         {
             private IInternalKnightsParty m_party;
+            private IInternalQuestManager m_quests;
             private IQuest m_quest;
             private CEventSlot<IKnight> m_onRiskChanged;
             private IRandom m_random;
             private IKnight m_kina;
 
-            public SendOnQuestPopUp(IInternalKnightsParty party, IQuest quest, CEventSlot<IKnight> onRiskChanged, IRandom rnd)
+            public SendOnQuestPopUp(IInternalKnightsParty party, IInternalQuestManager quests, IQuest quest, CEventSlot<IKnight> onRiskChanged, IRandom rnd)
             {
                 m_party = party;
+                m_quests = quests;
                 m_quest = quest;
                 m_onRiskChanged = onRiskChanged;
                 m_random = rnd;
@@ -115,6 +115,7 @@ namespace controller
             {
                 if (m_kina != null)
                 {
+                    m_quests.RemoveQuest(m_quest);
                     m_party.SendOnQuest(m_kina, m_quest, m_random);
                 }
             }

@@ -50,11 +50,12 @@
               Name = name;
               m_trait = trait;
               // Unity's integer Random.Range excludes the upper bound, so helmets are 1 to 22.
-              // Helmet is set before Experience because the Experience setter builds the view
-              // model, which captures the "h" + Helmet sprite once.
+              // Helmet is set before Smile because the Smile setter builds the view model, which
+              // captures the "h" + Helmet sprite once, and Smile before Experience so that the
+              // view model is built with the knight's happiness and no quit marker.
               Helmet = UnityEngine.Random.Range(1, 23);
-              Experience = 0;
           	   Smile = 3;
+              Experience = 0;
           }
 
           /// <summary>

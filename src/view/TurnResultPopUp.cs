@@ -21,18 +21,18 @@ namespace view
 			return new IScreenEventHandlerAdapter();
 		}
 
-		private void Awake()
-		{
-			m_pageView = GetComponent<PagedListView>();
-		}
-
 		private void Start()
 		{
 			RefreshPage();
 		}
 
+		/// <summary>
+		/// Runs from ViewPopUp's Awake, which a Awake of this class would hide.
+		/// </summary>
 		protected override void OnOpened()
 		{
+			m_pageView = GetComponent<PagedListView>();
+
 			m_butOK.onClick.Add(new EventDelegate(new EventDelegate.Callback(this.OnOKClick)));
 
 			SoundFxs.GetInstance().PopUpOpened();
