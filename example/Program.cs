@@ -27,6 +27,8 @@ public static class Program
                 Console.Error.WriteLine("error: " + e);
             }
         }
+        // The engine writes PlayerPrefs to disk when the player quits.
+        PlayerPrefs.Save();
     }
 
     public static void Execute(string line)
