@@ -50,9 +50,16 @@ namespace controller
         {
         }
 
-        /// <summary>Links the manager to the game and relays each scenario's completion.</summary>
+        /// <summary>
+        /// Links the manager to the game and relays each scenario's completion. A saved scenario
+        /// that can't be played gives way to Free Play.
+        /// </summary>
         public void Initialize(KnightsInc game)
         {
+            if (!m_scenarios[m_currentScenario].CanPlay())
+            {
+                m_currentScenario = 0;
+            }
             m_game = game;
             m_isSetUp = false;
             m_onAnyScenarioCompleted = new CEventSlot<IGameScenario>();
@@ -76,8 +83,13 @@ namespace controller
             }
         }
 
+        /// <summary>A scenario that can't be played is not chosen: its OK does nothing.</summary>
         public ILogicalPopUp CreateChangePopUp(IGameScenario scenario)
         {
+            if (!scenario.CanPlay())
+            {
+                return new DoNothingLogicalPopUp();
+            }
             return new ChangeScenarioPopUp(this, m_scenarios.IndexOf((BaseGameScenario)scenario));
         }
 

@@ -23,10 +23,6 @@ namespace model
         /// List of knights and their level value on the start of the turn
         /// </summary>
         private IDictionary<IKnight, int> m_LevelsOnTurnStart;
-        /// <summary>
-        /// Bool value to indicate if we are at the first iteration of the day
-        /// </summary>
-        private bool m_first;
 
 
         /// <summary>
@@ -54,20 +50,9 @@ namespace model
                 m_LevelsOnTurnStart.Add(k, k.Level);
             }
 
-            //Use this bool to avoid resetting the day at the start of the game path
-            m_first = true;
-
             //On start of each turn, store all the knights' levels at the m_LevelsOnTurnStart dictionary again
             game.TurnController.OnTurnStarted.Register(CListeners.Make(() =>
             {
-                // The first turn-started event is skipped because the snapshot above already
-                // serves as that day's baseline.
-                if (m_first)
-                {
-                    m_first = false;
-                    return;
-                }
-
                 // A fresh dictionary drops knights that left the party and adds those who joined
                 // since the last turn.
                 m_LevelsOnTurnStart = new Dictionary<IKnight, int>();
