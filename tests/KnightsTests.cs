@@ -20,6 +20,7 @@ public class KnightsTests
             Assert.Contains("Knights/Count: \"2/8\"", shown);
             Assert.Contains("Knights/Knight0/kinaName: \"" + names[0] + "\"", shown);
             Assert.Contains("Knights/Knight1/kinaName: \"" + names[1] + "\"", shown);
+            Assert.Contains("Knights/Knight0/kinaQuit: [VOID]", shown);
 
             screen.Game.KnightsParty.AddKnight();
             screen.Game.KnightsParty.AddKnight();

@@ -27,7 +27,7 @@ namespace view
 		}
 
 		/// <summary>
-		/// Runs from ViewPopUp's Awake, which a Awake of this class would hide.
+		/// Runs from ViewPopUp's Awake, which an Awake of this class would hide.
 		/// </summary>
 		protected override void OnOpened()
 		{
