@@ -6,11 +6,12 @@ public class PopUpManager : MonoBehaviour
     {
     }
     /// <summary>
-    /// Lazily makes one instance; nothing here attaches it to a GameObject.
+    /// Lazily makes one instance; nothing here attaches it to a GameObject, so the engine's null
+    /// check would count it as missing, and the reference is compared instead.
     /// </summary>
     public static PopUpManager GetInstance()
     {
-        if (s_instance == null)
+        if (ReferenceEquals(s_instance, null))
         {
             s_instance = new PopUpManager();
         }

@@ -26,5 +26,9 @@ public class ProgressBarExtendedElement : IViewElement
         {
             usp.fillAmount = m_oldValue;
         }
+        if( back != null )
+        {
+            back.fillAmount = m_newValue;
+        }
     }
 }

@@ -138,8 +138,9 @@ public class QuestTests
         {
             for (int rank = 0; rank < 5; rank++)
             {
-                for (walk.Count = 0; walk.Count < 60; walk.Count++)
+                for (walk.Count = 0; walk.Count < 120; walk.Count++)
                 {
+                    walk.Calls = 0;
                     Quest quest = generator.Generate(rank, trait);
                     if ((quest.Name + quest.Desc).Contains("{") || !char.IsUpper(quest.Name[0]))
                     {
@@ -209,10 +210,14 @@ public class QuestTests
         Assert.Contains(path + "QuestReward: \"" + quest.Reward + "\"", shown);
     }
 
-    /// <summary>Range gives Count modulo the range, so a loop over Count walks every template.</summary>
+    /// <summary>
+    /// Range gives Count modulo the range, so a loop over Count walks every template; from 60 on, each
+    /// call of a quest adds one more, so a template's later picks (a gender, a word) take the other turn.
+    /// </summary>
     private sealed class Walk : IRandom
     {
         public int Count;
+        public int Calls;
 
         public float Value()
         {
@@ -221,7 +226,7 @@ public class QuestTests
 
         public int Range(int min, int max)
         {
-            return min + Count % (max - min);
+            return min + (Count + Count / 60 * Calls++) % (max - min);
         }
     }
 }

@@ -32,6 +32,7 @@ public class ViewTests
         Assert.Equal(0.4f, sprite.fillAmount);
         new ProgressBarExtendedElement(0.25f, 0.75f).Apply(go);
         Assert.Equal(0.25f, sprite.fillAmount);
+        Assert.Equal(0.75f, back.fillAmount);
 
         new EnableDisableElement(false).Apply(go);
         Assert.False(button.enabled);

@@ -577,7 +577,7 @@ namespace controller
             RegisterQuestTemplate(m_traitController.Int, 0)
                 .Verb("Convince", "Persuade")
                 .Template("Diplomacy 101", "{0}'s mule refuses to move, and his cart now bars the streets. The peasants are getting angry. {V} the mule to move!")
-                .Param(PERSON, POOR);
+                .Param(PERSON, MALE | POOR);
 
             //Strength
             RegisterQuestTemplate(m_traitController.Str, 0)
@@ -656,7 +656,7 @@ namespace controller
                 .Verb("Heal")
                 .Template("Twitching Curse", "{0:T} {1} is afflicted by the twitching curse, moving aimlessly, saying he is looking for the sacred {2:T} fossil. End his misery by {v}[c40000]ing[-] him.")
                     .Param(JOB, POOR)
-                    .Param(PERSON, 36)
+                    .Param(PERSON, MALE | GOOD | POOR)
                     .Param(CREATURE, POWERFUL);
 
             RegisterQuestTemplate(m_traitController.Int, 1)
@@ -829,9 +829,9 @@ namespace controller
             //Intelligence
             RegisterQuestTemplate(m_traitController.Int, 4)
                 .Verb("Find")
-                .Template("{0}'s Own Bookworm", "A magical bug is eating away all of {1} {0}'s sacred archives in {2}. You must {v} it and squish it before it devours all knowledge known to man.")
-                    .Param(TITLE, RICH | MALE, 0)
-                    .Param(PERSON, RICH | MALE, 0)
+                .Template("{0}'s Own Bookworm", "A magical bug is eating away all of {0} {1}'s sacred archives in {2}. You must {v} it and squish it before it devours all knowledge known to man.")
+                    .Param(TITLE, RICH, 0)
+                    .Param(PERSON, RICH, 0)
                     .Param(PLACE)
                         .ConcordanceGroup(1, 2);
 

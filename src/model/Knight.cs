@@ -50,12 +50,11 @@
               Name = name;
               m_trait = trait;
               // Unity's integer Random.Range excludes the upper bound, so helmets are 1 to 22.
-              // Helmet is set before Smile because the Smile setter builds the view model, which
-              // captures the "h" + Helmet sprite once, and Smile before Experience so that the
-              // view model is built with the knight's happiness and no quit marker.
+              // Helmet is set before Experience because the Experience setter builds the view
+              // model, which captures the "h" + Helmet sprite once.
               Helmet = UnityEngine.Random.Range(1, 23);
-          	   Smile = 3;
               Experience = 0;
+          	   Smile = 3;
           }
 
           /// <summary>
@@ -109,6 +108,10 @@
                   	// GetMyGeneric above has already created m_generic, so it can be used directly
                   	// here.
                   	m_generic.AddElement("kinaQuit", new SpriteViewElement("quit"));
+                  }
+                  else
+                  {
+                  	m_generic.AddElement("kinaQuit", new SpriteViewElement("VOID"));
                   }
               }
           }

@@ -47,24 +47,22 @@ namespace model
         {
             int n = 0;
 
-            foreach (IKnight k in game.KnightsParty)
+            foreach (string name in Names)
             {
-                foreach (string name in Names)
+                foreach (IKnight k in game.KnightsParty)
                 {
                     // Contains is a case-sensitive substring test, so a name such as "Sir
                     // Lancelot" matches.
                     if (k.Name.Contains(name))
                     {
                         n++;
-                        // Stops a knight counting twice when its name holds more than one listed
-                        // name.
+                        // Stops a name counting twice when more than one knight holds it.
                         break;
                     }
                 }
             }
 
-            // This counts knights, not distinct names, so two knights both named with "Arthur"
-            // count twice and five matches need not cover all five names.
+            // This counts distinct names, so five matches cover all five names.
             return n >= 5;
         }
 
