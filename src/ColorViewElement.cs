@@ -14,7 +14,7 @@ public class ColorViewElement : IViewElement
 
     public void Apply( GameObject go )
     {
-        UIWidget usp = go.GetComponent<UIWidget>();
-        usp.color = m_color;
+        UIWidget widget = go.GetComponent<UIWidget>();
+        widget.color = m_color;
     }
 }

@@ -10,7 +10,7 @@ using controller;
 public class EngineLink : MonoBehaviour
 {
 	const string KNIGHTS_PARTY = "knightsParty";
-	const string TURN_CONTROLER = "turnController";
+	const string TURN_CONTROLLER = "turnController";
 	const string QUEST_MANAGER = "questManager";
 	const string KNIGHTS_BANK = "knightsBank";
 	const string SCENARIOS = "scenarios";
@@ -87,9 +87,9 @@ public class EngineLink : MonoBehaviour
 
 	private IInternalTurnController DeserializeOrCreateTurn()
 	{
-		if(PlayerPrefs.HasKey(TURN_CONTROLER))
+		if(PlayerPrefs.HasKey(TURN_CONTROLLER))
 		{
-			string strTurn = PlayerPrefs.GetString(TURN_CONTROLER);
+			string strTurn = PlayerPrefs.GetString(TURN_CONTROLLER);
 			
 			// A version 1 save, or text that starts with "<", goes through the older
 			// DeserializeForGame path. Anything else uses KnightsIncSerialization and then needs
@@ -246,7 +246,7 @@ public class EngineLink : MonoBehaviour
 	public void DeleteSave()
 	{
 		PlayerPrefs.DeleteKey(KNIGHTS_PARTY);
-		PlayerPrefs.DeleteKey(TURN_CONTROLER);
+		PlayerPrefs.DeleteKey(TURN_CONTROLLER);
 		PlayerPrefs.DeleteKey(QUEST_MANAGER);
 		PlayerPrefs.DeleteKey(KNIGHTS_BANK);
 		
@@ -299,7 +299,7 @@ public class EngineLink : MonoBehaviour
 	{
 		string strTurn = m_serialization.Serialize(GameInstance.TurnController);
 		
-		PlayerPrefs.SetString(TURN_CONTROLER, strTurn);
+		PlayerPrefs.SetString(TURN_CONTROLLER, strTurn);
 
 	}
 	

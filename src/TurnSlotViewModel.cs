@@ -7,13 +7,13 @@ using controller;
 /// </summary>
 public class TurnSlotViewModel: IViewModel 
 {
-	public TurnSlotViewModel(ITurnController turnu)
+	public TurnSlotViewModel(ITurnController turn)
 	{
-		m_turn = turnu;
+		m_turn = turn;
 
 		RefreshModel();
 
-		turnu.OnNextTurn.Register(CListeners.Make(RefreshModel));
+		turn.OnNextTurn.Register(CListeners.Make(RefreshModel));
 	}
 
 	private ITurnController m_turn;

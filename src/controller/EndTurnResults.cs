@@ -44,7 +44,7 @@ namespace controller
 
         public int TotalReward { get; private set; }
 
-        public int SuccededQuests { get { return Successes; } }
+        public int SucceededQuests { get { return Successes; } }
 
         public void Ok()
         {

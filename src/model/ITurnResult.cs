@@ -5,6 +5,6 @@ namespace model
     /// </summary>
     public interface ITurnResult
     {
-        int SuccededQuests { get; }
+        int SucceededQuests { get; }
     }   
 }

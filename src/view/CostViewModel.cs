@@ -13,15 +13,15 @@ namespace view
     	private IKnightsParty m_party;
     	private GenericViewModel m_generic = new GenericViewModel();
 
-    	public CostViewModel( IKnightsParty partu)
+    	public CostViewModel( IKnightsParty party)
     	{
-    		m_party = partu;
+    		m_party = party;
             // Filled once here so the element exists before any party event.
             RefreshModel();
     		// Level-ups, additions and removals all change the weekly cost, so each recomputes it.
-    		partu.OnKnightLevelUp.Register( CListeners.Make( RefreshModel ) );
-            partu.OnKnightAdded.Register( CListeners.Make( RefreshModel ) );
-            partu.OnKnightRemoved.Register( CListeners.Make( RefreshModel ) );
+    		party.OnKnightLevelUp.Register( CListeners.Make( RefreshModel ) );
+            party.OnKnightAdded.Register( CListeners.Make( RefreshModel ) );
+            party.OnKnightRemoved.Register( CListeners.Make( RefreshModel ) );
     	}
 
         IEnumerator IEnumerable.GetEnumerator()

@@ -13,12 +13,12 @@ namespace view
 		private IKnightsIncBank m_bank;
 		private GenericViewModel m_generic = new GenericViewModel();
 		
-		public FundsViewModel( IKnightsIncBank baku)
+		public FundsViewModel( IKnightsIncBank bank)
 		{
-			m_bank = baku;
+			m_bank = bank;
 			// Filled once here so the element exists before any funds change.
 			RefreshMoney();
-			baku.OnFundsChanged.Register( CListeners.Make( RefreshMoney ) );
+			bank.OnFundsChanged.Register( CListeners.Make( RefreshMoney ) );
 		}
 		
         IEnumerator IEnumerable.GetEnumerator()

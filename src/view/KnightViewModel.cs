@@ -27,7 +27,7 @@ namespace view
             }
             else
             {
-                m_kinght = kina;
+                m_knight = kina;
                 // m_generic is kept so SelectedForQuest can still change its entries after the
                 // merge.
                 m_merged = kina.Merge(m_generic);
@@ -68,10 +68,10 @@ namespace view
                 }
                 else
                 {
-                    m_generic.AddElement("kinaFullSprite", new SpriteViewElement("Kina" + m_kinght.Trait.Name));
-                    m_generic.AddElement("kinaBodySprite", new SpriteViewElement("Body" + m_kinght.Trait.Name));
-                    m_generic.AddElement("kinaHelmetSprite", new SpriteViewElement("h" + m_kinght.Helmet));
-                    m_generic.AddElement("kinaShoulderSprite", new SpriteViewElement("shoulder" + m_kinght.Trait.Name));
+                    m_generic.AddElement("kinaFullSprite", new SpriteViewElement("Kina" + m_knight.Trait.Name));
+                    m_generic.AddElement("kinaBodySprite", new SpriteViewElement("Body" + m_knight.Trait.Name));
+                    m_generic.AddElement("kinaHelmetSprite", new SpriteViewElement("h" + m_knight.Helmet));
+                    m_generic.AddElement("kinaShoulderSprite", new SpriteViewElement("shoulder" + m_knight.Trait.Name));
                 }
 
             }
@@ -80,7 +80,7 @@ namespace view
         public IEventRegister OnModelChanged { get { return m_merged.OnModelChanged; } }
 
         private IViewModel m_merged;
-        private IKnight m_kinght;
+        private IKnight m_knight;
         private bool m_inQuest;
         private GenericViewModel m_generic = new GenericViewModel();
 

@@ -57,21 +57,21 @@ namespace view
 		/// </summary>
 		public ViewPopUp OpenSimplePopUp(ViewPopUp prefab,ILogicalPopUp popUp, IViewModel model)
 		{
-			ViewPopUp openeningPopUp = OpenView(prefab).GetComponent<ViewPopUp>();
-			openeningPopUp.SetPopUp(popUp);
-			IScreenEventHandler handler = openeningPopUp.GetScreenEventHandler();
+			ViewPopUp openingPopUp = OpenView(prefab).GetComponent<ViewPopUp>();
+			openingPopUp.SetPopUp(popUp);
+			IScreenEventHandler handler = openingPopUp.GetScreenEventHandler();
 
 			PushScreenEventHandler(handler);
 
-			openeningPopUp.SetModel(model);
+			openingPopUp.SetModel(model);
 
 			// Each open pushes one handler and each close pops one, restoring the panel's handler.
-			openeningPopUp.OnClosed.Register(CListeners.Make(delegate() {
+			openingPopUp.OnClosed.Register(CListeners.Make(delegate() {
 				PopScreenEventHandler();
 			}));
 			
 			
-			return openeningPopUp;
+			return openingPopUp;
 		}
 
 		private class OpenPopUpCantPlay : ILogicalPopUp

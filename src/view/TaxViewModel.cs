@@ -9,14 +9,14 @@ namespace view
 	/// </summary>
 	public class TaxViewModel: IViewModel 
 	{
-		public TaxViewModel(ITurnController turnu)
+		public TaxViewModel(ITurnController turn)
 		{
-			m_turn = turnu;
+			m_turn = turn;
 
 			RefreshTax();
 
 			// The turn controller keeps a reference to this model through the registered listener.
-			turnu.OnTurnStarted.Register(CListeners.Make(RefreshTax));
+			turn.OnTurnStarted.Register(CListeners.Make(RefreshTax));
 		}
 
 		private ITurnController m_turn;
