@@ -16,7 +16,7 @@ public class EnableDisableElement : IViewElement
 
     public void Apply (GameObject go)
     {
-        (go.GetComponent<UIButton>() as Behaviour).enabled = m_val;
+        go.GetComponent<UIButton>().enabled = m_val;
         go.GetComponent<UIWidget>().alpha = m_val?1.000f:0.000f;
         go.GetComponent<Collider>().enabled = m_val;
     }

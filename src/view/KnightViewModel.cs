@@ -16,8 +16,8 @@ namespace view
             // data behind it.
             if (kina == null)
             {
-                m_generic.AddText("kinaName", string.Empty); ;
-                m_generic.AddText("kinaFirstName", string.Empty); ;
+                m_generic.AddText("kinaName", string.Empty);
+                m_generic.AddText("kinaFirstName", string.Empty);
                 m_generic.AddElement("kinaHeadSprite", new SpriteViewElement("VOID"));
                 m_generic.AddElement("kinaFullSprite", new SpriteViewElement("VOID"));
                 m_generic.AddElement("kinaHelmetSprite", new SpriteViewElement("VOID"));

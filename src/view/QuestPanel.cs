@@ -375,7 +375,7 @@ namespace view
 				if(m_questModel.GetElement(key,out element))
 					return true;
 
-				return m_kinaModel.GetElement(key, out element);;
+				return m_kinaModel.GetElement(key, out element);
 			}
 			#endregion
 

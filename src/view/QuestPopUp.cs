@@ -73,13 +73,13 @@ namespace view
 
 		protected override void OnOpened()
 		{
-			m_butOK.onClick.Add(new EventDelegate(new EventDelegate.Callback(this.OnOKClick)));
+			m_butOK.onClick.Add(new EventDelegate(OnOKClick));
 
-			m_butX.onClick.Add(new EventDelegate(new EventDelegate.Callback(this.OnXClick)));
+			m_butX.onClick.Add(new EventDelegate(OnXClick));
 
-			m_butChooseKnight.onClick.Add(new EventDelegate(new EventDelegate.Callback(this.OnChooseClick)));
+			m_butChooseKnight.onClick.Add(new EventDelegate(OnChooseClick));
 			
-			m_kinaPortraitBut.onClick.Add(new EventDelegate(new EventDelegate.Callback(this.OnKinaPortraitClick)));
+			m_kinaPortraitBut.onClick.Add(new EventDelegate(OnKinaPortraitClick));
 			
 			m_reminder = IncRoomManager.GetInstance().Knights.OpenView(m_questReminderPrefab);
 			

@@ -29,9 +29,9 @@ namespace view
 		
 		private void Awake()
 		{
-			m_kinaPortraitBut.onClick.Add(new EventDelegate(new EventDelegate.Callback(this.OnKinaPortraitClick)));
+			m_kinaPortraitBut.onClick.Add(new EventDelegate(OnKinaPortraitClick));
 			
-			m_backToQuest.onClick.Add(new EventDelegate(new EventDelegate.Callback(this.OnBackToQuest)));
+			m_backToQuest.onClick.Add(new EventDelegate(OnBackToQuest));
 		}
 		
 		private void OnBackToQuest()

@@ -30,8 +30,8 @@ namespace view
 
 		protected override void OnOpened()
 		{
-			m_butCancel.onClick.Add(new EventDelegate(new EventDelegate.Callback(this.OnCancelClick)));
-			m_butOK.onClick.Add(new EventDelegate(new EventDelegate.Callback(this.OnOKClick)));
+			m_butCancel.onClick.Add(new EventDelegate(OnCancelClick));
+			m_butOK.onClick.Add(new EventDelegate(OnOKClick));
 			
 			SoundFxs.GetInstance().PopUpOpened();
 		}

@@ -54,11 +54,9 @@ namespace view
 			// Measured after reparenting. The width-to-height ratio feeds the top anchor below.
 			float aspectRatioElement = imageBounds.size.x / imageBounds.size.y ;
 
-			float childWidth = 1.0f / (float)m_visibleElemnts;
+			float childWidth = 1.0f / m_visibleElemnts;
 
-			float m_lastAme = m_childs.Count;
-
-			float xPos = childWidth * m_lastAme;
+			float xPos = childWidth * m_childs.Count;
 
 			element.leftAnchor.relative = xPos;
 			element.rightAnchor.relative = xPos + childWidth;

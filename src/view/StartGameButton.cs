@@ -16,8 +16,7 @@ namespace view
 
 		private void Start()
 		{
-			GetComponent<UIButton>().onClick.Add(new EventDelegate(
-				new EventDelegate.Callback(this.OnBtnStartGame)));
+			GetComponent<UIButton>().onClick.Add(new EventDelegate(OnBtnStartGame));
 		}
 
 		

@@ -33,7 +33,7 @@ namespace view
 		{
 			m_pageView = GetComponent<PagedListView>();
 
-			m_butOK.onClick.Add(new EventDelegate(new EventDelegate.Callback(this.OnOKClick)));
+			m_butOK.onClick.Add(new EventDelegate(OnOKClick));
 
 			SoundFxs.GetInstance().PopUpOpened();
 		}
